@@ -71,6 +71,7 @@ namespace PremierTest
             isDead = false;
             intention = (null, null, false);
             goalAchieved = false;
+            UpdateDisplay(map);
         }
 
         //method qui lance les regles, choisit un intention et envoie a l'effecteur pour faire l'action 
