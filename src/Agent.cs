@@ -146,11 +146,11 @@ namespace PremierTest
                         
                     //si la case actuelle a eté visitee et sans puit, on ajoute ses voisines non visitees en frontier.
                     if (currentCase.hasBeenVisited && !currentCase.hasPit){
-                        // A cell next to two visited cells is added twice, so the frontier can
-                        // hold duplicates and each duplicate doubles the number of combinations.
+                        // A cell next to two visited cells is added once, so each cell weighs once
+                        // in the combinations.
                         foreach (var neighbour in (forest.GetNeighbours(i, j)))
                         {
-                            if(!neighbour.hasBeenVisited){
+                            if(!neighbour.hasBeenVisited && !frontier.Contains(neighbour)){
                                 frontier.Add(neighbour);
                             }       
                         }

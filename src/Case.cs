@@ -122,13 +122,15 @@ namespace PremierTest
         //fonction appelée lorque l'agent visite la case,
         //c'est à dire changer la case si elle a été complétée, afin de voir les endroits qu'il a déjà visité. 
         public void BeVisible(){
-            // A cell with both pit and monster draws PitAndMonster and then Monster straight
-            // after, so the monster sprite is the one that stays.
+            // A cell with both pit and monster draws PitAndMonster, one with a monster alone
+            // draws Monster.
             if (hasMonster){
                 if (hasPit){
                 CreateObject("PitAndMonster");
                 }
+                else{
                 CreateObject("Monster");
+                }
             }
             else if (hasPit){
                 CreateObject("Pit");
@@ -218,9 +220,9 @@ namespace PremierTest
             // si la case a deja un monstre ou le portail, on ne fait rien
             if (hasMonster || hasPortal)
                 return;
-            // random.Next(100) gives 0 to 99 and <= counts the bound, so p = 0.1 gives 11 chances
-            // in 100, and p = 0 still spawns on a roll of 0.
-            if (random.Next(100) <= monsterSpawnProbability * 100)
+            // random.Next(100) gives 0 to 99 and < leaves the bound out, so p = 0.1 gives 10
+            // chances in 100, and p = 0 never spawns.
+            if (random.Next(100) < monsterSpawnProbability * 100)
             {
                 hasMonster = true;
             }   
@@ -254,8 +256,8 @@ namespace PremierTest
             // si la case a deja le portail ou un puit, on ne fait rien
             if (hasPortal || hasPit)
                 return;
-            // Same off-by-one as the monster roll: pitSpawnProbability 0.1 gives 11/100.
-            if (random.Next(100) <= pitSpawnProbability * 100)
+            // Same roll as the monster: pitSpawnProbability 0.1 gives 10/100.
+            if (random.Next(100) < pitSpawnProbability * 100)
             {
                 hasPit = true;
 

@@ -69,7 +69,7 @@ namespace PremierTest
         {
             UnityVector2 center = new UnityVector2(0f, 0f);
             environment = new Case[gridSizeX, gridSizeY];
-            // -gridSizeX / 2 is integer division (3 gives -1), done before the vector multiply.
+            // The vector is multiplied first, then divided as a float: 3 gives -1.5.
             UnityVector2 topLeft = center + UnityVector2.right * -gridSizeX / 2 + UnityVector2.up * gridSizeY / 2;
             for (int i = 0; i < gridSizeX; i++)
             {
@@ -116,10 +116,10 @@ namespace PremierTest
         //methode qui renvoi la case d'une position donnee 
         public Case CaseFromPoint(UnityVector2 position)
         {
-            // gridSize.x / 2 is integer division, so odd sizes shift by half a cell; the clamp
-            // keeps the index in range.
-            float percentX = (position.x + gridSize.x / 2) / gridSize.x;
-            float percentY = (position.y + gridSize.y / 2) / gridSize.y;
+            // Inverse of CreateGrid's layout: it starts at gridSize / 2 from the center, steps by
+            // caseDiameter and goes down as j grows; the clamp keeps the index in range.
+            float percentX = (position.x + gridSize.x / 2f) / (gridSize.x * caseDiameter);
+            float percentY = (gridSize.y / 2f - position.y) / (gridSize.y * caseDiameter);
             percentX = Mathf.Clamp01(percentX);
             percentY = Mathf.Clamp01(percentY);
 
@@ -154,7 +154,7 @@ namespace PremierTest
                             neighbour.SpawnSmell();
                         }
                     }
-                    else if (environment[i, j].hasPit)
+                    if (environment[i, j].hasPit)
                     {
                         foreach (var neighbour in neighbours)
                         {

@@ -88,18 +88,18 @@ namespace PremierTest
 
                 // Check autour de la case pour le puit
                 bool pitDetected = false;
-                // A cell counts as windy-adjacent only if a visited orthogonal neighbour has wind.
-                if (cell[0] > 0 && map[cell[0] - 1, cell[1]].hasWind && map[cell[0] - 1, cell[1]].hasBeenVisited)
+                // A visited windy orthogonal neighbour with no other pit around it, in this
+                // combination or in memory, leaves only this cell to hold its pit.
+                if (cell[0] > 0 && map[cell[0] - 1, cell[1]].hasWind && map[cell[0] - 1, cell[1]].hasBeenVisited && !HazardAround(map, cell[0] - 1, cell[1], true))
                     pitDetected = true;
-                if (cell[0] < (map.GetLength(0) - 1) && map[cell[0] + 1, cell[1]].hasWind && map[cell[0] + 1, cell[1]].hasBeenVisited)
+                if (cell[0] < (map.GetLength(0) - 1) && map[cell[0] + 1, cell[1]].hasWind && map[cell[0] + 1, cell[1]].hasBeenVisited && !HazardAround(map, cell[0] + 1, cell[1], true))
                     pitDetected = true;
-                if (cell[1] > 0 && map[cell[0], cell[1] - 1].hasWind && map[cell[0], cell[1] - 1].hasBeenVisited)
+                if (cell[1] > 0 && map[cell[0], cell[1] - 1].hasWind && map[cell[0], cell[1] - 1].hasBeenVisited && !HazardAround(map, cell[0], cell[1] - 1, true))
                     pitDetected = true;
-                if (cell[1] < (map.GetLength(1) - 1) && map[cell[0], cell[1] + 1].hasWind && map[cell[0], cell[1] + 1].hasBeenVisited)
+                if (cell[1] < (map.GetLength(1) - 1) && map[cell[0], cell[1] + 1].hasWind && map[cell[0], cell[1] + 1].hasBeenVisited && !HazardAround(map, cell[0], cell[1] + 1, true))
                     pitDetected = true;
 
-                // Any visited windy neighbour forces a pit in this combination; a false there
-                // rejects it.
+                // Such a neighbour forces a pit here; a false there rejects the combination.
                 if (pitDetected && !position.Value)
                     return false;
 
@@ -140,15 +140,15 @@ namespace PremierTest
 
                 // Check autour de la case pour le monstre
                 bool monsterDetected = false;
-                // Smell logic mirrors the pit checks: a visited smelly neighbour forces a monster
-                // here, and without one a monster is ruled out.
-                if (cell[0] > 0 && map[cell[0] - 1, cell[1]].hasSmell && map[cell[0] - 1, cell[1]].hasBeenVisited)
+                // Smell logic mirrors the pit checks: a visited smelly neighbour with no other monster
+                // around it forces a monster here, and without one a monster is ruled out.
+                if (cell[0] > 0 && map[cell[0] - 1, cell[1]].hasSmell && map[cell[0] - 1, cell[1]].hasBeenVisited && !HazardAround(map, cell[0] - 1, cell[1], false))
                     monsterDetected = true;
-                if (cell[0] < (map.GetLength(0) - 1) && map[cell[0] + 1, cell[1]].hasSmell && map[cell[0] + 1, cell[1]].hasBeenVisited)
+                if (cell[0] < (map.GetLength(0) - 1) && map[cell[0] + 1, cell[1]].hasSmell && map[cell[0] + 1, cell[1]].hasBeenVisited && !HazardAround(map, cell[0] + 1, cell[1], false))
                     monsterDetected = true;
-                if (cell[1] > 0 && map[cell[0], cell[1] - 1].hasSmell && map[cell[0], cell[1] - 1].hasBeenVisited)
+                if (cell[1] > 0 && map[cell[0], cell[1] - 1].hasSmell && map[cell[0], cell[1] - 1].hasBeenVisited && !HazardAround(map, cell[0], cell[1] - 1, false))
                     monsterDetected = true;
-                if (cell[1] < (map.GetLength(1) - 1) && map[cell[0], cell[1] + 1].hasSmell && map[cell[0], cell[1] + 1].hasBeenVisited)
+                if (cell[1] < (map.GetLength(1) - 1) && map[cell[0], cell[1] + 1].hasSmell && map[cell[0], cell[1] + 1].hasBeenVisited && !HazardAround(map, cell[0], cell[1] + 1, false))
                     monsterDetected = true;
 
                 if (monsterDetected && !position.Value)
@@ -168,6 +168,24 @@ namespace PremierTest
                     return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// Vrai si une case voisine de (x, y) a un puit (ou un monstre) : vrai dans la combinaison ou deja connu dans la map
+        /// </summary>
+        private bool HazardAround(Case[,] map, int x, int y, bool pit)
+        {
+            foreach (var position in combination)
+            {
+                if (position.Value && Mathf.Abs(position.Key[0] - x) + Mathf.Abs(position.Key[1] - y) == 1)
+                    return true;
+            }
+            foreach (Case c in map)
+            {
+                if ((pit ? c.hasPit : c.hasMonster) && Mathf.Abs(c.gridX - x) + Mathf.Abs(c.gridY - y) == 1)
+                    return true;
+            }
+            return false;
         }
     }
 }

@@ -50,8 +50,8 @@ namespace PremierTest
             Assert.True(agent.score < 0);
             Assert.Equal("Score: " + agent.score, agent.performance.text);
 
-            // Every chance at 1: hazards on every cell but (0,0) and the portal, all smelling, no
-            // wind since each pit holds a monster.
+            // Every chance at 1: hazards on every cell but (0,0) and the portal, all smelling and
+            // windy, a pit under a monster too.
             map.monsterSpawnProbability = map.pitSpawnProbability = 1;
             map.Start();
             cells = map.environment.Cast<Case>().ToList();
@@ -59,7 +59,7 @@ namespace PremierTest
             foreach (Case cell in cells)
             {
                 bool hazard = cell != portal && cell != map.GetCase(0, 0);
-                Assert.Equal((hazard, hazard, true, false), (cell.hasMonster, cell.hasPit, cell.hasSmell, cell.hasWind));
+                Assert.Equal((hazard, hazard, true, true), (cell.hasMonster, cell.hasPit, cell.hasSmell, cell.hasWind));
             }
         }
 
@@ -124,8 +124,10 @@ namespace PremierTest
             });
             Agent agent = game.agent;
 
+            // One hazard of each may explain the clue: 0.1 / (1 - 0.9²) each, not 1.
             Case north = agent.forest.GetCase(0, 1);
-            Assert.Equal((1f, 1f), (north.pitProb, north.monsterProb));
+            Assert.Equal(0.526, north.pitProb, 3);
+            Assert.Equal(0.526, north.monsterProb, 3);
             Assert.Equal(new[] { 1, 0 }, agent.position);
             Assert.StartsWith("Throw rock\nMoving\n", agent.textActions.text);
             Assert.Equal(-11, agent.score);
@@ -151,6 +153,12 @@ namespace PremierTest
             (string action, int[] target, bool rock) = agent.Decision();
             Assert.Equal(("move", 2, 0, true), (action, target[0], target[1], rock));
             Assert.Equal(1f, memory.GetCase(0, 1).pitProb);
+            // (0,1) next to two visited cells weighs once: it still holds (0,0)'s pit for sure;
+            // the monster met at (1,1) explains (1,0)'s smell, so (2,0) is back to 0.1.
+            memory.GetCase(1, 1).hasBeenVisited = memory.GetCase(1, 1).hasWind = memory.GetCase(1, 1).hasMonster = true;
+            agent.Decision();
+            Assert.Equal(1f, memory.GetCase(0, 1).pitProb);
+            Assert.Equal(0.1, memory.GetCase(2, 0).monsterProb, 3);
 
             memory.GetCase(1, 0).hasPortal = true;
             Assert.Equal("exit", agent.Decision().Item1);
@@ -214,7 +222,6 @@ namespace PremierTest
             Assert.Same(map.GetCase(2, 1), game.agent.sensor.LookAtPosition(new[] { 2, 1 }));
             Assert.Equal(new[] { (0, 1), (1, 0) }, map.GetNeighbours(0, 0).Select(c => (c.gridX, c.gridY)));
             Assert.Equal(new[] { (0, 1), (1, 0), (1, 2), (2, 1) }, map.GetNeighbours(1, 1).Select(c => (c.gridX, c.gridY)).OrderBy(p => p));
-            Assert.Same(map.GetCase(1, 2), map.CaseFromPoint(new UnityEngine.Vector2(0.4f, 1.6f)));
             Assert.Equal(new[] { 1, 2 }, map.GetCoordinatesFromPosition(7));
             Assert.Equal(new[] { (1, 2), (2, 1) }, memory.GetNeighbours(2, 2).Select(c => (c.gridX, c.gridY)));
             Assert.Equal((2, 1), (memory.GetCase(2, 1).gridX, memory.GetCase(2, 1).gridY));
@@ -222,6 +229,11 @@ namespace PremierTest
             var frontier = new List<Case> { memory.GetCase(0, 1), memory.GetCase(1, 0) };
             Possibility possibility = new Possibilities(frontier, memory.environment).GeneratePossibility(new List<bool> { true, false }, 2);
             Assert.Equal(new[] { (0, 1, true), (1, 0, false) }, possibility.combination.Select(p => (p.Key[0], p.Key[1], p.Value)));
+
+            // Each case's own position, as CreateGrid lays it out with cells 2 wide, gives it back.
+            map.caseRadius = 1;
+            map.Start();
+            Assert.All(map.environment.Cast<Case>(), c => Assert.Same(c, map.CaseFromPoint(c.position)));
         }
     }
 }
