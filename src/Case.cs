@@ -1,10 +1,5 @@
 using UnityEngine;
 using System;
-using System.Numerics;
-using SystemVector2 = System.Numerics.Vector2;
-using UnityVector2 = UnityEngine.Vector2;
-using SystemVector3 = System.Numerics.Vector3;
-using UnityVector3 = UnityEngine.Vector3;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -107,7 +102,7 @@ namespace PremierTest
             }
             // Every tile object gets this tag.
             visibleCase.tag = "Something";
-            visibleCase.transform.position = new UnityVector2(gridX, gridY);
+            visibleCase.transform.position = new Vector2(gridX, gridY);
             visibleCase.AddComponent<SpriteRenderer>();
             SpriteRenderer spriteRenderer = visibleCase.GetComponent<SpriteRenderer>();
             if(gridX == 0 && gridY == 0)

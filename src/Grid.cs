@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SystemVector2 = System.Numerics.Vector2;
-using UnityVector2 = UnityEngine.Vector2;
-using SystemVector3 = System.Numerics.Vector3;
-using UnityVector3 = UnityEngine.Vector3;
 using System;
 
 namespace PremierTest
@@ -67,15 +63,15 @@ namespace PremierTest
 
         private void CreateGrid()
         {
-            UnityVector2 center = new UnityVector2(0f, 0f);
+            Vector2 center = new Vector2(0f, 0f);
             environment = new Case[gridSizeX, gridSizeY];
             // The vector is multiplied first, then divided as a float: 3 gives -1.5.
-            UnityVector2 topLeft = center + UnityVector2.right * -gridSizeX / 2 + UnityVector2.up * gridSizeY / 2;
+            Vector2 topLeft = center + Vector2.right * -gridSizeX / 2 + Vector2.up * gridSizeY / 2;
             for (int i = 0; i < gridSizeX; i++)
             {
                 for (int j = 0; j < gridSizeY; j++)
                 {
-                    UnityVector2 pos = topLeft + UnityVector2.right * (i * caseDiameter + caseRadius) - UnityVector2.up * (j * caseDiameter + caseRadius);
+                    Vector2 pos = topLeft + Vector2.right * (i * caseDiameter + caseRadius) - Vector2.up * (j * caseDiameter + caseRadius);
                     environment[i, j] = new Case(pos, monsterSpawnProbability, pitSpawnProbability, i, j, monsterSprite, pitSprite, smellSprite, windSprite, portalSprite, emptySprite, notVisibleSprite, smellAndWindSprite, deadMonsterSprite, pitAndMonsterSprite, pitAndDeadMonsterSprite);
                 }
             }
@@ -114,7 +110,7 @@ namespace PremierTest
         }
 
         //methode qui renvoi la case d'une position donnee 
-        public Case CaseFromPoint(UnityVector2 position)
+        public Case CaseFromPoint(Vector2 position)
         {
             // Inverse of CreateGrid's layout: it starts at gridSize / 2 from the center, steps by
             // caseDiameter and goes down as j grows; the clamp keeps the index in range.

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using System.Numerics;
-using Vector = System.Numerics.Vector<int>;
-using Debug = UnityEngine.Debug;
 using UnityEngine.UI;
-using Image = UnityEngine.UI.Image;
 
 
 namespace PremierTest

@@ -241,8 +241,4 @@ namespace UnityEngine.UI
     {
         public string text = "";
     }
-
-    public class Image : Behaviour
-    {
-    }
 }
