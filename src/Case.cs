@@ -311,8 +311,7 @@ namespace PremierTest
 
             //on calul la proba que la case soit monstrueuse ou non 
             float alpha = 1 / (Ownb + Onb);
-            float Owb = alpha * Ownb;
-            monsterProb = Owb;
+            monsterProb = alpha * Ownb;
         }
 
         /// <summary>
@@ -344,8 +343,7 @@ namespace PremierTest
 
             //on calul la proba que la case contient un puit ou non 
             float alpha = 1 / (Ownb + Onb);
-            float Owb = alpha * Ownb;
-            pitProb = Owb;
+            pitProb = alpha * Ownb;
         }
     }
 }

@@ -48,10 +48,10 @@ namespace PremierTest
                 // Check if the case is a monster Or Not
                 if (position.Value)
                 {
-                    prob *= (float)monsterSpawnProbability;
+                    prob *= monsterSpawnProbability;
                     continue;
                 }
-                prob *= (float)(1 - monsterSpawnProbability);
+                prob *= 1 - monsterSpawnProbability;
 
             }
             return prob;
@@ -64,10 +64,10 @@ namespace PremierTest
                 // Check if the case is a Pit Or Not
                 if (position.Value)
                 {
-                    prob *= (float)pitSpawnProbability;
+                    prob *= pitSpawnProbability;
                     continue;
                 }
-                prob *= (float)(1 - pitSpawnProbability);
+                prob *= 1 - pitSpawnProbability;
             }
             return prob;
         }

@@ -225,7 +225,6 @@ namespace PremierTest
 		/// kills.
 		/// </summary>
 		public bool HasMonsterNotDead(){
-			int[] pos = agent.GetPosition();
 			if (GetCase().hasMonster && !GetCase().hasDeadMonster){
 				return true;
 			}
