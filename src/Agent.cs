@@ -162,7 +162,7 @@ namespace PremierTest
             Possibilities possibilities = new Possibilities(frontier, forest.environment);         
 
             //la case qui a le moins de risque mortel et pas visitee
-            var optimizedCase = false; //si la prob de trouver un monstre est superieur au 0.5 on prend 
+            var throwRock = false; //si la prob de trouver un monstre est superieur au 0.5 on prend 
             // Stays at (-1, -1) only if the frontier is empty; GetCase below would then index out
             // of range.
             var optimalPos = new int[]{-1,-1}; //la case optimale a prendre 
@@ -185,7 +185,7 @@ namespace PremierTest
                 if(neighbour.monsterProb == 0 && neighbour.pitProb == 0){
                     optimalPos[0] = neighbour.gridX;
                     optimalPos[1] = neighbour.gridY; //on prend cette position
-                    return ("move", optimalPos, optimizedCase); //on fait cette action
+                    return ("move", optimalPos, throwRock); //on fait cette action
                 }
                 // Ties go to the last cell seen, because of <=. Only pit risk ranks cells; monster
                 // risk only decides the rock.
@@ -199,9 +199,9 @@ namespace PremierTest
             //une case est plus optimal que les autres donc on renvoi cette action et cette case 
             if (forest.GetCase(optimalPos[0], optimalPos[1]).monsterProb >= 0.5)
             {
-                optimizedCase = true;
+                throwRock = true;
             }
-            return ("move", optimalPos, optimizedCase);
+            return ("move", optimalPos, throwRock);
          }
 
         /// <summary>

@@ -283,10 +283,9 @@ namespace PremierTest
         /// </summary>
         /// <param name="possibilities">les possibilites filtres </param>
         public void CalculateMonsterProb(List<Possibility> possibilities){
-            // Ownb adds up the prior weights of combinations that put a monster here, Onb those
-            // that do not.
-            float Ownb = 0;
-            float Onb = 0;
+            // Prior weights of the combinations that put a monster here, and of those that do not.
+            float monsterWeight = 0;
+            float noMonsterWeight = 0;
             foreach(Possibility p in possibilities){
                 //on check si le combinaison dit qu'il y a un monstre dans la case sinon on va dans l'autre liste des opposees 
                 bool isMonster = false;
@@ -300,18 +299,18 @@ namespace PremierTest
                         isMonster = p.combination[key];
                     }
                 }
-                // on ajoute cette prob a Ownb si la case a le monstre
+                // on ajoute cette prob a monsterWeight si la case a le monstre
                 if (isMonster){
-                    Ownb += p.CalculateMonsterProbability();
+                    monsterWeight += p.CalculateMonsterProbability();
                     continue;
                 }
-                //on ajoute cette prob a Onb si la case n'a pas le monstre
-                Onb += p.CalculateMonsterProbability();
+                //on ajoute cette prob a noMonsterWeight si la case n'a pas le monstre
+                noMonsterWeight += p.CalculateMonsterProbability();
             }
 
             //on calul la proba que la case soit monstrueuse ou non 
-            float alpha = 1 / (Ownb + Onb);
-            monsterProb = alpha * Ownb;
+            float alpha = 1 / (monsterWeight + noMonsterWeight);
+            monsterProb = alpha * monsterWeight;
         }
 
         /// <summary>
@@ -319,31 +318,31 @@ namespace PremierTest
         /// </summary>
         /// <param name="possibilities">les possibilites filtres </param>
         public void CalculatePitProb(List<Possibility> possibilities){
-            float Ownb = 0;
-            float Onb = 0;
+            float pitWeight = 0;
+            float noPitWeight = 0;
             foreach(Possibility p in possibilities){
                 //on check si le combinaison dit qu'il y a un puit dans la case sinon on va dans l'autre liste des opposees 
-                bool hasPit = false;
+                bool isPit = false;
                 int[] pos = new int[2] { gridX, gridY };
                 foreach (int[] key in p.combination.Keys)
                 {
                     if (key[0] == pos[0] && key[1] == pos[1])
                     {
-                        hasPit = p.combination[key];
+                        isPit = p.combination[key];
                     }
                 }
-                // on ajoute cette prob a Ownb si la case a le puit
-                if (hasPit){ 
-                    Ownb += p.CalculatePitProbability();
+                // on ajoute cette prob a pitWeight si la case a le puit
+                if (isPit){ 
+                    pitWeight += p.CalculatePitProbability();
                     continue;
                 }
-                //on ajoute cette prob a Onb si la case n'a pas le puit
-                Onb += p.CalculatePitProbability();
+                //on ajoute cette prob a noPitWeight si la case n'a pas le puit
+                noPitWeight += p.CalculatePitProbability();
             }
 
             //on calul la proba que la case contient un puit ou non 
-            float alpha = 1 / (Ownb + Onb);
-            pitProb = alpha * Ownb;
+            float alpha = 1 / (pitWeight + noPitWeight);
+            pitProb = alpha * pitWeight;
         }
     }
 }
